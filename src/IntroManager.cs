@@ -18,7 +18,7 @@ public class IntroManager : MonoBehaviour
         // frames.
         if (Input.GetAxis("Jump") != 0)
         {
-            SceneManager.LoadScene("Main");
+            SceneManager.LoadScene("main");
         }
     }
 }

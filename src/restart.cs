@@ -8,8 +8,7 @@ public class restart : MonoBehaviour
 {
     public void Restart()
     {
-        // Unlike Quit, the time scale is not reset here; the name differs in case from the "Main"
-        // loaded by the intro.
+        // Unlike Quit, the time scale is not reset here.
         SceneManager.LoadScene("main");
     }
 
