@@ -101,7 +101,7 @@ public static class Scenes
         script.player = player;
         script.speed = 20;
         boss.AddComponent<shake>();
-        Body(boss, 5, 1, 0.05f, 2);
+        Body(boss, 5, 1, 0.01f, 3);
         boss.AddComponent<CircleCollider2D>().radius = 2;
         Sprite("Sprite", boss);
 

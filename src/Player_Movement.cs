@@ -57,6 +57,7 @@ public class Player_Movement : MonoBehaviour
             tempColor.a = 0f;
             StartCoroutine(Fade(tempColor, fadeTime));
             data.GameOver = true;
+            GetComponent<PlayerSound>().DeathSound();
         }
     }
     IEnumerator Fade(Color targetColor, float targetTime)
