@@ -82,7 +82,7 @@ public static class Scenes
         sound.friendLoss = Clip("friend loss");
         player.AddComponent<AudioSource>();
         player.AddComponent<SpriteRenderer>();
-        Body(player, 1, 1, 0.2f, 5);
+        Body(player, 0.5f, 1, 0.2f, 5);
         player.AddComponent<CircleCollider2D>();
         Make("Ring", player);
 
@@ -138,7 +138,7 @@ public static class Scenes
         audio.hitSound = Clip("hit");
         audio.recrutsound = Clip("recruit");
         root.AddComponent<AudioSource>();
-        Body(root, 1, 1, 1, 15);
+        Body(root, 1, 2.5f, 1, 15);
         root.AddComponent<CircleCollider2D>();
         Make("Marker", root, false).AddComponent<stayVertical>();
         Sprite("Body", root);

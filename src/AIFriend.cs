@@ -270,6 +270,7 @@ public class AIFriend : MonoBehaviour
                 {
                     data.friendsStates[Findex] = 1;
                     data.friendAffinity[Findex] = 100;
+                    GetComponent<FriendAudio>().Recrut();
                     transform
                         .GetChild(0)
                         .gameObject.SetActive(false);
@@ -335,6 +336,7 @@ public class AIFriend : MonoBehaviour
                 StartCoroutine(Fade(color, fadeTime, obj));
 
                 GetComponent<FriendAudio>().HitSound();
+                obj.GetComponent<enemyAudio>().DeathSound();
                 GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
 

@@ -203,6 +203,7 @@ public class Anguille : AIFriend
                         // minRay.
                         data.friendsStates[Findex] = 1;
                         data.friendAffinity[Findex] = 100f;
+                        GetComponent<FriendAudio>().Recrut();
                         transform.GetChild(0).gameObject.SetActive(false);
                         return;
                     }
@@ -221,9 +222,8 @@ public class Anguille : AIFriend
         GameObject touchedObj = other.gameObject;
         string touchedObjTag = touchedObj.tag;
         if (touchedObjTag == "Ennemy" || touchedObjTag == "Boss"){
-            // A companion dies only when it touches an attacking enemy or boss while not attacking
-            // itself.
-            if(!attacking && touchedObj.GetComponent<Ennemy_Movement>().attacking){ //si il y a collision alors qu'un ennemi attaque et que l'animal d'attaque pas alors l'animal meurt
+            // A companion dies only when it touches an attacking enemy while not attacking itself.
+            if(!attacking && touchedObjTag == "Ennemy" && touchedObj.GetComponent<Ennemy_Movement>().attacking){ //si il y a collision alors qu'un ennemi attaque et que l'animal d'attaque pas alors l'animal meurt
                 death = true;
                 collider.enabled = false;
                 GetComponentInChildren<Collider2D>().enabled = false;
@@ -277,6 +277,7 @@ public class Anguille : AIFriend
                 corps.a = 0f;
                 StartCoroutine(Fade(corps, fadeTime, touchedObj));
                 GetComponent<FriendAudio>().HitSound();
+                touchedObj.GetComponent<enemyAudio>().DeathSound();
                 GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
             else if (touchedObjTag == "Boss" && this.attacking){ //animal qui attaque et touche un ennemi

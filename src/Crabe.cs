@@ -228,6 +228,7 @@ public class Crabe : AIFriend
                     {
                         data.friendsStates[Findex] = 1;
                         data.friendAffinity[Findex] = 100;
+                        GetComponent<FriendAudio>().Recrut();
                         transform.GetChild(0).gameObject.SetActive(false);
                         return;
                     }
@@ -297,17 +298,18 @@ public class Crabe : AIFriend
                 StartCoroutine(Fade(tempColor, fadeTime, colliderObject));
 
                 GetComponent<FriendAudio>().HitSound();
+                colliderObject.GetComponent<enemyAudio>().DeathSound();
 
                 // Looked up by name rather than by tag, so the player object must be named Player.
                 GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
                 
             }
-            else if (colliderObject.tag == "Boss" && attacking)//crabe attack boss
-            {   
-                colliderObject.transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0.5f,0.5f,0.5f);
-                colliderObject.GetComponent<Boss>().enabled = false;
-            } 
         }
+        else if (colliderObject.tag == "Boss" && attacking)//crabe attack boss
+        {   
+            colliderObject.transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0.5f,0.5f,0.5f);
+            colliderObject.GetComponent<Boss>().enabled = false;
+        } 
     }
 
 

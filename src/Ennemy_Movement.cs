@@ -109,6 +109,7 @@ public class Ennemy_Movement : MonoBehaviour
         //même méthode
         rb.AddForceAtPosition(force_dash * movement_vector.normalized, transform.position + dist_tete * transform.right);
         rb.AddTorque(Mathf.Sign(Vector2.Dot(movement_vector,transform.up))*cst_couple*Vector2.Angle(movement_vector,transform.right));
+        GetComponent<enemyAudio>().DashSound();
     }
 
     IEnumerator Attack(float time)

@@ -3,35 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// These fields hide the base-class fields of the same name. Code reaching this component as
-/// Ennemy_Movement reads and writes the base copies, not these.
-/// </summary>
 public class Pics : Ennemy_Movement
 {
-    //variable de vitesse du personnage
-    public float force = 3.0f;
-    public float force_dash = 500.0f;
-    public float dist_tete = 0.5f;
-    public float cst_couple = 0.5f;
-    public float delay_pause = 0.5f;
-    public float delay_move = 5.0f;
-    public float Edist_attack = 10.0f;
-    public float Etime_attack = 3.0f;
-    public float fadeTime = 2.0f;
-    public int Eindex;
-    public int state;
-    private bool triggered;
-    public bool attacking;
-    public bool death;
-
-    private int i;
-    private Rigidbody2D rb;
-    private Transform player;
-    private float StartTime;
-
-    private Gamedata data;
-
     // Use this for initialization
     void Start()
     {
@@ -103,6 +76,7 @@ public class Pics : Ennemy_Movement
         rb.AddForceAtPosition(force_dash * movement_vector.normalized,
           transform.position + dist_tete * (transform.right + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0)));
       rb.AddTorque(Mathf.Sign(Vector2.Dot(movement_vector,transform.up))*cst_couple*Vector2.Angle(movement_vector,transform.right));
+        GetComponent<enemyAudio>().DashSound();
     }
 
     IEnumerator Attack(float time)

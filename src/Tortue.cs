@@ -162,6 +162,7 @@ public class Tortue : AIFriend
                     // Recruiting starts affinity full at 100.
                     data.friendsStates[Findex] = 1;
                     data.friendAffinity[Findex] = 100f;
+                    GetComponent<FriendAudio>().Recrut();
                     transform.GetChild(0).gameObject.SetActive(false);
                 }
             } else {
@@ -170,9 +171,6 @@ public class Tortue : AIFriend
         }
     }
 
-    void OnCollisionEnter2D(Collision2D other){
-        
-    }
     /// <summary>
     /// Fades a sprite and every sprite beneath it, each from its own starting colour to the same
     /// target, over targetTime seconds.

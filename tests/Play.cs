@@ -35,5 +35,14 @@ static class Play
 
     public static GameObject Find(string name) => GameObject.Find(name);
 
+    /// <summary>Main, with companion k at a place and the others far away.</summary>
+    public static GameObject Alone(int k, Vector2 at)
+    {
+        From("main");
+        for (int i = 0; i < 4; i++)
+            Data.friends[i].transform.position = i == k ? at : new Vector2(40 + 10 * i, 40);
+        return Data.friends[k];
+    }
+
     public static Gamedata Data => GameObject.Find("Master").GetComponent<Gamedata>();
 }

@@ -74,9 +74,8 @@ public class PlayerTests
     {
         Play.From("main");
         var boss = Play.Find("Boss").transform;
-        Play.Run("up 450");
-        Assert.Equal(30, boss.position.y);
         while ((boss.position - PlayerAt).magnitude >= 10) Play.Run("up");
+        Assert.Equal(30, boss.position.y);
         Play.Run("100");
         Assert.True(boss.position.y < 29);
         Play.Run("300");
