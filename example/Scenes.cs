@@ -138,7 +138,7 @@ public static class Scenes
         audio.hitSound = Clip("hit");
         audio.recrutsound = Clip("recruit");
         root.AddComponent<AudioSource>();
-        Body(root, 1, 2.5f, 1, 15);
+        Body(root, 1, 1.5f, 0.5f, 14);
         root.AddComponent<CircleCollider2D>();
         Make("Marker", root, false).AddComponent<stayVertical>();
         Sprite("Body", root);

@@ -35,10 +35,11 @@ static class Play
 
     public static GameObject Find(string name) => GameObject.Find(name);
 
-    /// <summary>Main, with companion k at a place and the others far away.</summary>
+    /// <summary>Main, with companion k at a place, the others far away and no random drift.</summary>
     public static GameObject Alone(int k, Vector2 at)
     {
         From("main");
+        Data.moveProba = 0;
         for (int i = 0; i < 4; i++)
             Data.friends[i].transform.position = i == k ? at : new Vector2(40 + 10 * i, 40);
         return Data.friends[k];
