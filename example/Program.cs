@@ -43,10 +43,10 @@ public static class Program
             Host.Frame(new string[0], () => Click(words[1]));
             return;
         }
-        int frames = 1;
-        var held = words.Where(w => !int.TryParse(w, out frames)).ToList();
-        if (!int.TryParse(words[^1], out frames)) frames = 1;
-        if (held.Any(k => !keys.Contains(k)) || held.Count < words.Length - 1)
+        var held = words.ToList();
+        if (!int.TryParse(held[^1], out int frames)) frames = 1;
+        else held.RemoveAt(held.Count - 1);
+        if (held.Any(k => !keys.Contains(k)))
         {
             Console.WriteLine("unknown command: " + command);
             return;
