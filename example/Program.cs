@@ -65,7 +65,7 @@ public static class Program
 
     static string OnOff(bool b) => b ? "on" : "off";
 
-    static GameObject Child(GameObject o, string name)
+    public static GameObject Child(GameObject o, string name)
     {
         for (int i = 0; i < o.transform.childCount; i++)
             if (o.transform.GetChild(i).name == name) return o.transform.GetChild(i).gameObject;

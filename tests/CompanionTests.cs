@@ -5,13 +5,6 @@ public class CompanionTests
 {
     static Gamedata Data => Play.Data;
 
-    static GameObject Child(GameObject o, string name)
-    {
-        for (int i = 0; i < o.transform.childCount; i++)
-            if (o.transform.GetChild(i).name == name) return o.transform.GetChild(i).gameObject;
-        return null;
-    }
-
     [Theory]
     [InlineData(0)]
     [InlineData(1)]
@@ -44,7 +37,7 @@ public class CompanionTests
     {
         var friend = Play.Alone(k, new Vector2(2, 0));
         var marker = friend.transform.GetChild(0).gameObject;
-        var beam = Child(friend, "Beam");
+        var beam = Program.Child(friend, "Beam");
         Play.Run("ctrl", "1000");
         Assert.InRange(Data.friendAffinity[k], 49.9f, 50.1f);
         Assert.InRange(Play.Find("Player").transform.GetChild(0).localScale.x, 12.4f, 12.6f);
@@ -66,7 +59,7 @@ public class CompanionTests
         Assert.True(ai.death);
         Assert.Contains($"sound {friend.name}: friend death", printed);
         Play.Run("110");
-        Assert.Equal(0, Child(friend, "Body").GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(0, Program.Child(friend, "Body").GetComponent<SpriteRenderer>().color.a);
         Assert.False(friend.GetComponent<Collider2D>().enabled);
     }
 
@@ -109,11 +102,11 @@ public class CompanionTests
         Play.Run("ctrl");
         urchin.transform.position = new Vector2(2, 6);
         Play.Run("30");
-        Assert.True(Child(friend, "Ready").GetComponent<ParticleSystem>().emission.enabled);
+        Assert.True(Program.Child(friend, "Ready").GetComponent<ParticleSystem>().emission.enabled);
         Assert.True(Vector2.Angle(friend.transform.right, urchin.transform.position - friend.transform.position) < 20);
         printed = Play.Run("space");
         Assert.True(ai.attacking);
-        Assert.Equal(new Color(1, 0.5f, 0.5f), Child(friend, "Body").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(new Color(1, 0.5f, 0.5f), Program.Child(friend, "Body").GetComponent<SpriteRenderer>().color);
         printed += Play.Run("40");
         Assert.True(urchin.GetComponent<Ennemy_Movement>().death);
         Assert.Contains($"sound {friend.name}: hit", printed);
@@ -146,7 +139,7 @@ public class CompanionTests
         var friend = Play.Alone(0, new Vector2(2, 0));
         Play.Run("ctrl", "500");
         float affinity = Data.friendAffinity[0];
-        var head = Child(friend, "Head");
+        var head = Program.Child(friend, "Head");
         Assert.Equal(1 - affinity / 100, head.GetComponent<SpriteRenderer>().color.a, 4);
         var hearts = head.transform.GetChild(0).GetComponent<ParticleSystem>().emission;
         Assert.True(hearts.enabled);
