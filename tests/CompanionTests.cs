@@ -87,10 +87,10 @@ public class CompanionTests
     [InlineData(3)]
     public void CompanionsFightEnemiesAndTheBoss(int k)
     {
-        // An attacking fish kills a companion that isn't dashing.
+        // An attacking urchin kills a companion that isn't dashing.
         var friend = Play.Alone(k, new Vector2(4, 0));
         Play.Run("250");
-        Data.enemies[0].transform.position = new Vector2(8, 0);
+        Data.enemies[1].transform.position = new Vector2(8, 0);
         var printed = Play.Run("60");
         Assert.True(friend.GetComponent<AIFriend>().death);
         Assert.Contains($"sound {friend.name}: friend death", printed);
