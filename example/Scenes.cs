@@ -41,14 +41,13 @@ public static class Scenes
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
-    static Rigidbody2D Body(GameObject o, float mass, float drag, float inertia, float angularDrag)
+    static void Body(GameObject o, float mass, float drag, float inertia, float angularDrag)
     {
         var rb = o.AddComponent<Rigidbody2D>();
         rb.mass = mass;
         rb.drag = drag;
         rb.inertia = inertia;
         rb.angularDrag = angularDrag;
-        return rb;
     }
 
     static void IntroScene()
