@@ -98,7 +98,7 @@ public class AIFriend : MonoBehaviour
                 death = true;
                 
                 collider.enabled = false;
-                GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                 
                 Color color = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
                 color.a = 0;
@@ -141,7 +141,7 @@ public class AIFriend : MonoBehaviour
             {
                 for (int i = 0; i < data.friendNumber; i++)
                 {
-                    if (data.friendsStates[i] == 1)
+                    if (data.friendsStates[i] == 1 && !data.friends[i].GetComponent<AIFriend>().death)
                     {
                         float d = (data.friends[i].transform.position - transform.position).magnitude;
 
@@ -169,24 +169,19 @@ public class AIFriend : MonoBehaviour
             //Recherche de l'enemi le plus proche
             bool see = false;
 
-            // Assumes enemies is not empty. If enemies[0] is null, closest stays null for the
-            // whole loop.
-            GameObject closest = data.enemies[0];
+            // Only live enemies count; closest stays null when none is left.
+            GameObject closest = null;
             int i1;
             for (i1 = 0; i1 < data.enemies.Length; i1++)
             {
-                if (closest != null && data.enemies[i1] != null &&
-                    distance(data.enemies[i1], gameObject) <
-                    distance(closest, gameObject))
+                if (data.enemies[i1] != null && !data.enemies[i1].GetComponent<Ennemy_Movement>().death &&
+                    (closest == null || distance(data.enemies[i1], gameObject) <
+                    distance(closest, gameObject)))
                 {
 
                     closest = data.enemies[i1];
                 }
             }
-
-            // This dereferences closest before the null test below, so it needs a non-null
-            // closest.
-            Vector2 len = (Vector2)(-(transform.position - closest.transform.position));
 
             //Debut combat
             if (closest != null && closest.GetComponent<Ennemy_Movement>().death == false &&
@@ -205,6 +200,7 @@ public class AIFriend : MonoBehaviour
                 //Force de l'attaque
                 if (see)
                 {
+                    Vector2 len = (Vector2)(-(transform.position - closest.transform.position));
                     Vector2 sens = new Vector2(len.normalized.x, len.normalized.y);
                     // Equal and opposite forces at the head and tail make a pure couple that
                     // rotates the companion to face the enemy without moving it.
@@ -301,7 +297,7 @@ public class AIFriend : MonoBehaviour
                 death = true;
 
                 collider.enabled = false;
-                GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
 
                 Color color = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
                 color.a = 0;
@@ -320,6 +316,7 @@ public class AIFriend : MonoBehaviour
                 StartCoroutine(Fade(color, fadeTime, transform.GetChild(3).GetChild(1).gameObject));
 
                 GetComponent<FriendAudio>().DeathSound();
+                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
                 data.friendAffinity[Findex] = 0;
             }
 
@@ -329,7 +326,7 @@ public class AIFriend : MonoBehaviour
                 // coroutine as the companion's own.
                 obj.GetComponent<Ennemy_Movement>().death = true;
                 obj.GetComponent<Collider2D>().enabled = false;
-                obj.GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in obj.GetComponentsInChildren<Collider2D>()) c.enabled = false;
 
                 Color color = obj.GetComponent<SpriteRenderer>().color;
                 color.a = 0;
@@ -337,7 +334,6 @@ public class AIFriend : MonoBehaviour
 
                 GetComponent<FriendAudio>().HitSound();
                 obj.GetComponent<enemyAudio>().DeathSound();
-                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
 
 

@@ -43,9 +43,8 @@ public class Anguille : AIFriend
                 if (affinity<=0){
                     death = true;
                     collider.enabled = false;
-                    // Turns off the first Collider2D found on this object or its children,
-                    // alongside the root collider.
-                    GetComponentInChildren<Collider2D>().enabled = false;
+                    // Turns off the colliders of this object's children too.
+                    foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                     // Each body part gets its own fade towards its current colour with alpha zero,
                     // so tint is kept while it vanishes.
                     Color corps = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
@@ -104,7 +103,7 @@ public class Anguille : AIFriend
                 else{
                     //repositionnement des voisins
                     for (int k = 0 ; k < data.friendNumber ; k ++){
-                        if (data.friendsStates[k] == 1){
+                        if (data.friendsStates[k] == 1 && !data.friends[k].GetComponent<AIFriend>().death){
                             float dist = (data.friends[k].transform.position - transform.position).magnitude;
                             // Skips itself, whose distance is zero, which would otherwise divide
                             // by zero; the push weakens as 1/dist.
@@ -122,17 +121,13 @@ public class Anguille : AIFriend
 
                 //Recherche de l'ennemi le plus proche
                 bool res = false;
-                // Assumes enemies holds at least one entry; a destroyed first entry stops the
-                // search, since closestEnnemy stays null.
-                GameObject closestEnnemy = data.enemies[0];
+                // Only live enemies count; closestEnnemy stays null when none is left.
+                GameObject closestEnnemy = null;
                 for (int k = 0 ; k < data.enemies.Length ; k++){
-                    if (closestEnnemy && data.enemies[k] && distance(data.enemies[k], this.gameObject)<distance(closestEnnemy, this.gameObject)){
+                    if (data.enemies[k] && !data.enemies[k].GetComponent<Ennemy_Movement>().death && (!closestEnnemy || distance(data.enemies[k], this.gameObject)<distance(closestEnnemy, this.gameObject))){
                         closestEnnemy = data.enemies[k];
                     }
                 }
-
-                // Read before the null check below, so a destroyed closest enemy throws here.
-                Vector2 dir = -(transform.position - closestEnnemy.transform.position);
 
                 //Condition pour detecter proximité avec un ennemi
                 if(closestEnnemy && closestEnnemy.GetComponent<Ennemy_Movement>().death == false && (distance(closestEnnemy, this.gameObject)<Fdist_attack)) {
@@ -147,6 +142,7 @@ public class Anguille : AIFriend
                         argEmit.enabled = true;
                     }
                     if (res) {
+                        Vector2 dir = -(transform.position - closestEnnemy.transform.position);
                         Vector2 force = new Vector2(dir.normalized.x, dir.normalized.y);
                             //Déplacement de la tête
                         rb.AddForceAtPosition(force_dash*force.normalized, transform.position+dist_tete*transform.right);
@@ -226,7 +222,7 @@ public class Anguille : AIFriend
             if(!attacking && touchedObjTag == "Ennemy" && touchedObj.GetComponent<Ennemy_Movement>().attacking){ //si il y a collision alors qu'un ennemi attaque et que l'animal d'attaque pas alors l'animal meurt
                 death = true;
                 collider.enabled = false;
-                GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                 Color corps = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
                 corps.a = 0f;
                 StartCoroutine(Fade(corps, fadeTime, transform.GetChild(1).gameObject)); //Corps
@@ -267,18 +263,18 @@ public class Anguille : AIFriend
                 corps.a = 0f;
                 StartCoroutine(Fade(corps, fadeTime, transform.GetChild(3).GetChild(2).GetChild(2).GetChild(2).GetChild(1).gameObject));
                 GetComponent<FriendAudio>().DeathSound();
+                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
             else if (touchedObjTag == "Ennemy" && this.attacking){ //animal qui attaque et touche un ennemi
                 // The death flag is set first so no companion treats this enemy as a target again.
                 touchedObj.GetComponent<Ennemy_Movement>().death = true;
                 touchedObj.GetComponent<Collider2D>().enabled = false;
-                touchedObj.GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in touchedObj.GetComponentsInChildren<Collider2D>()) c.enabled = false;
                 Color corps = touchedObj.GetComponent<SpriteRenderer>().color;
                 corps.a = 0f;
                 StartCoroutine(Fade(corps, fadeTime, touchedObj));
                 GetComponent<FriendAudio>().HitSound();
                 touchedObj.GetComponent<enemyAudio>().DeathSound();
-                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
             else if (touchedObjTag == "Boss" && this.attacking){ //animal qui attaque et touche un ennemi
                 // A boss hit is greyed and has its Boss script disabled instead of being faded.

@@ -62,7 +62,7 @@ public class Crabe : AIFriend
                     // sound start only once. Affinity may sit slightly below 0.
                     death = true;
                     collider.enabled = false;
-                    GetComponentInChildren<Collider2D>().enabled = false;
+                    foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                     //fade all sprites
                     Color tempColor;
                     tempColor = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
@@ -115,7 +115,7 @@ public class Crabe : AIFriend
                 else{
                     for (int i = 0 ; i < data.friendNumber ; i++)
                     {
-                        if (data.friendsStates[i] == 1) //if recruted
+                        if (data.friendsStates[i] == 1 && !data.friends[i].GetComponent<AIFriend>().death) //if recruted
                         {
                             float dist = (data.friends[i].transform.position - transform.position).magnitude;
                             // The loop also visits this crab itself; dist 0 skips it and avoids
@@ -139,18 +139,16 @@ public class Crabe : AIFriend
 
                 // behaviour de combat
                 bool attack ;
-                // Needs at least one entry in data.enemies. Dead enemies still count in the
-                // nearest search and death is tested afterwards, so a dead nearest enemy means no
-                // attack even if a live one is in range.
-                GameObject cible = data.enemies[0];
+                // Only live enemies count in the nearest search; cible stays null when none is
+                // left.
+                GameObject cible = null;
                 for (int i = 0; i < data.enemies.Length; i++)
                 {
-                    if (cible && data.enemies[i] && distance(data.enemies[i], this.gameObject) < distance(cible, this.gameObject))
+                    if (data.enemies[i] && !data.enemies[i].GetComponent<Ennemy_Movement>().death && (!cible || distance(data.enemies[i], this.gameObject) < distance(cible, this.gameObject)))
                     {
                         cible = data.enemies[i];
                     }
                 }
-                Vector2 dir = -(transform.position - cible.transform.position);
 
                 if (cible && !cible.GetComponent<Ennemy_Movement>().death && distance(cible, this.gameObject) < Fdist_attack) 
                 { 
@@ -165,6 +163,7 @@ public class Crabe : AIFriend
                     if (!argEmit.enabled) { argEmit.enabled = true; }
                     if (attack) //attack nearest
                     {
+                        Vector2 dir = -(transform.position - cible.transform.position);
                         Vector2 proj = new Vector2(dir.normalized.x, dir.normalized.y);//position cible
                         // Equal and opposite forces at head and tail cancel out, so this only
                         // turns the crab toward the target without moving it.
@@ -255,7 +254,7 @@ public class Crabe : AIFriend
             {   
                 death = true;
                 collider.enabled = false;
-                GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                 //fade all sprites
                 Color tempColor;
                 tempColor = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
@@ -283,6 +282,9 @@ public class Crabe : AIFriend
                 StartCoroutine(Fade(tempColor, fadeTime, transform.GetChild(4).GetChild(1).gameObject));
 
                 GetComponent<FriendAudio>().DeathSound();
+
+                // Looked up by name rather than by tag, so the player object must be named Player.
+                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
             }
             else if (colliderObject.tag == "Ennemy" && attacking)//crabe attack ennemy
             {   
@@ -290,7 +292,7 @@ public class Crabe : AIFriend
                 // crab, so it stops if this crab's object is disabled or destroyed.
                 colliderObject.GetComponent<Ennemy_Movement>().death = true;
                 colliderObject.GetComponent<Collider2D>().enabled = false;
-                colliderObject.GetComponentInChildren<Collider2D>().enabled = false;
+                foreach (Collider2D c in colliderObject.GetComponentsInChildren<Collider2D>()) c.enabled = false;
 
                 Color tempColor;
                 tempColor = colliderObject.GetComponent<SpriteRenderer>().color;
@@ -299,9 +301,6 @@ public class Crabe : AIFriend
 
                 GetComponent<FriendAudio>().HitSound();
                 colliderObject.GetComponent<enemyAudio>().DeathSound();
-
-                // Looked up by name rather than by tag, so the player object must be named Player.
-                GameObject.Find("Player").GetComponent<PlayerSound>().FriendLossSound();
                 
             }
         }

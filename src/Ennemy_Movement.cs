@@ -40,8 +40,6 @@ public class Ennemy_Movement : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         player =  GameObject.FindGameObjectWithTag("Player").transform;
-        // The timer starts here rather than when triggered, so after a long idle wait the first
-        // state-0 phase can last a single step.
         StartTime = Time.time;
         data = GetComponentInParent<Gamedata>();
         GetComponent<Collider2D>().enabled = true;
@@ -52,8 +50,9 @@ public class Ennemy_Movement : MonoBehaviour
 
         Vector2 dir = -(transform.position - player.position);
         // triggered never resets, so once the player comes within Edist_attack the enemy chases
-        // from any distance.
+        // from any distance. The first chase is timed from that moment.
         if (dir.magnitude < Edist_attack){
+            if (!triggered) StartTime = Time.time;
             triggered = true;
         }
     

@@ -19,9 +19,11 @@ public class Pics : Ennemy_Movement
     void FixedUpdate()
     {
         Vector2 dir = -(transform.position - player.position);
-        // Latches like the base: once set, the enemy chases from any distance.
+        // Latches like the base: once set, the enemy chases from any distance, the first chase
+        // timed from that moment.
         if (dir.magnitude < Edist_attack)
         {
+            if (!triggered) StartTime = Time.time;
             triggered = true;
         }
 

@@ -50,7 +50,7 @@ public class Tortue : AIFriend
                 if (IA <= 0){
                     death = true;
                     collider.enabled = false;
-                    GetComponentInChildren<Collider2D>().enabled = false;
+                    foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
                     var tempColor = transform.GetChild(1).GetComponent<SpriteRenderer>().color;
                     tempColor.a = 0f;
                     StartCoroutine(Fade(tempColor, fadeTime, transform.GetChild(1).gameObject));
@@ -81,7 +81,7 @@ public class Tortue : AIFriend
                     rb.AddForce(data.repelForce*(player.position - transform.position).normalized);
                 } else { //Flocking._Tortue
                     for (int i = 0; i < data.friendNumber; i ++){
-                        if (data.friendsStates[i] == 1){
+                        if (data.friendsStates[i] == 1 && !data.friends[i].GetComponent<AIFriend>().death){
                             float dist = (data.friends[i].transform.position - transform.position).magnitude;
 
                             // Distance 0 skips itself. The repulsion falls off as 1/dist.
@@ -99,15 +99,14 @@ public class Tortue : AIFriend
                 bool ennemyClose = false;
 
                 // Ennemy Seek : find closest ennemy
-                GameObject closest_ennemy = data.enemies[0];
-                // Keeps the nearer of the current pick and each entry. Destroyed entries test
-                // false and are skipped.
+                GameObject closest_ennemy = null;
+                // Keeps the nearer of the current pick and each entry. Destroyed and dead entries
+                // are skipped; it stays null when none is left.
                 for (int i = 0; i < data.enemies.Length; i ++){
-                    if (closest_ennemy && data.enemies[i] && (distance(data.enemies[i], gameObject) < distance(closest_ennemy, gameObject))){
+                    if (data.enemies[i] && !data.enemies[i].GetComponent<Ennemy_Movement>().death && (!closest_ennemy || distance(data.enemies[i], gameObject) < distance(closest_ennemy, gameObject))){
                         closest_ennemy = data.enemies[i];   
                     }
                 }
-                var direction_ennemy = -((Vector2)(transform.position - closest_ennemy.transform.position));
 
                 // Only a living enemy within Fdist_attack triggers the automatic dash.
                 if (closest_ennemy && !closest_ennemy.GetComponent<Ennemy_Movement>().death && distance(closest_ennemy, gameObject) < Fdist_attack){
@@ -121,6 +120,7 @@ public class Tortue : AIFriend
                         argEmit.enabled = true;
                     }
                     if (ennemyClose){ // Ennemy seek
+                        var direction_ennemy = -((Vector2)(transform.position - closest_ennemy.transform.position));
                         var tmp = new Vector2(direction_ennemy.normalized.x,direction_ennemy.normalized.y);
                         rb.AddForceAtPosition(force_dash * tmp.normalized, transform.position + dist_tete * transform.right);
                         // Opposite forces at head and tail cancel as a push and only turn the body

@@ -89,16 +89,21 @@ public class CompanionTests
     {
         // An attacking urchin kills a companion that isn't dashing.
         var friend = Play.Alone(k, new Vector2(4, 0));
-        Play.Run("250");
-        Data.enemies[1].transform.position = new Vector2(8, 0);
+        var urchin = Data.enemies[1];
+        urchin.transform.position = new Vector2(-9, 0);
+        Play.Run("1");
+        urchin.transform.position = new Vector2(-40, 0);
+        Play.Run("255");
+        urchin.transform.position = new Vector2(8, 0);
         var printed = Play.Run("60");
         Assert.True(friend.GetComponent<AIFriend>().death);
         Assert.Contains($"sound {friend.name}: friend death", printed);
+        Assert.Contains("sound Player: friend loss", printed);
 
         // Ready, it turns to a live urchin; space dashes it, tinted, into the urchin, which dies.
         friend = Play.Alone(k, new Vector2(2, 0));
         var ai = friend.GetComponent<AIFriend>();
-        var urchin = Data.enemies[1];
+        urchin = Data.enemies[1];
         Play.Run("ctrl");
         urchin.transform.position = new Vector2(2, 6);
         Play.Run("30");
@@ -111,7 +116,6 @@ public class CompanionTests
         Assert.True(urchin.GetComponent<Ennemy_Movement>().death);
         Assert.Contains($"sound {friend.name}: hit", printed);
         Assert.Contains($"sound {urchin.name}: enemy death", printed);
-        Assert.Contains("sound Player: friend loss", printed);
         Play.Run("20");
         Assert.False(ai.attacking);
         Play.Run("100");
@@ -119,6 +123,15 @@ public class CompanionTests
         var at = urchin.transform.position;
         Play.Run("50");
         Assert.True((urchin.transform.position - at).magnitude < 0.3f);
+
+        // The dead urchin, nearer, doesn't hide a live fish: it turns to it and kills it; then none is left.
+        var fish = Data.enemies[0];
+        fish.transform.position = new Vector2(4, 10);
+        Play.Run("30");
+        Assert.True(Vector2.Angle(friend.transform.right, fish.transform.position - friend.transform.position) < 20);
+        fish.transform.position = friend.transform.position + 3 * friend.transform.right;
+        Play.Run("space", "40");
+        Assert.True(fish.GetComponent<Ennemy_Movement>().death);
 
         // Touching the boss without dashing does nothing; a dash into it greys it and stops it.
         friend = Play.Alone(k, new Vector2(2, 0));

@@ -11,10 +11,10 @@ public class EnemyTests
         Play.From("main");
         var enemy = Play.Data.enemies[index];
         var movement = enemy.GetComponent<Ennemy_Movement>();
-        float start = enemy.transform.position.x, started = Time.time;
+        float start = enemy.transform.position.x;
         while ((enemy.transform.position - Play.Find("Player").transform.position).magnitude >= movement.Edist_attack)
             Play.Run(toward);
-        Play.Run(away + " " + (int)((started + 5 - Time.time) / 0.02f));
+        Play.Run(away + " 250");
         Assert.True(System.Math.Abs(enemy.transform.position.x) < System.Math.Abs(start) - 0.1f);
         Assert.False(movement.attacking);
         var printed = Play.Run("30");
