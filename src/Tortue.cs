@@ -38,16 +38,16 @@ public class Tortue : AIFriend
             // State 1 means recruited. Otherwise only the recruit indicator reacts to the player's
             // distance.
             if (data.friendsStates[Findex] == 1){
-                float IA = data.friendAffinity[Findex];
+                float affinity = data.friendAffinity[Findex];
                 // Lower affinity lets it roam farther. With minRay 1 and maxRay 4, affinity 100
                 // gives range 1, 50 gives 3, and 0 gives 5.
-                var range = data.minRay + (1-IA/100) * data.maxRay;
+                var range = data.minRay + (1-affinity/100) * data.maxRay;
                 // The player's first child is scaled to this range. With several companions, the
                 // last one run in a step sets it.
                 GameObject.FindGameObjectWithTag("Player").transform.GetChild(0).localScale = Vector3.one*range;
 
                 // Colliders are disabled first so the fading companion no longer collides.
-                if (IA <= 0){
+                if (affinity <= 0){
                     death = true;
                     collider.enabled = false;
                     foreach (Collider2D c in GetComponentsInChildren<Collider2D>()) c.enabled = false;
@@ -69,9 +69,9 @@ public class Tortue : AIFriend
                     GetComponent<FriendAudio>().DeathSound();
 
                     transform.GetChild(0).gameObject.SetActive(false);
-                } else if (IA < 30.0f){
+                } else if (affinity < 30.0f){
                     transform.GetChild(0).gameObject.SetActive(true);
-                } else if (IA > 50.0f){
+                } else if (affinity > 50.0f){
                     transform.GetChild(0).gameObject.SetActive(false);
                 }
                 
@@ -79,7 +79,7 @@ public class Tortue : AIFriend
                 // recruited companions and drifts randomly.
                 if ((player.position - transform.position).magnitude > range){
                     rb.AddForce(data.repelForce*(player.position - transform.position).normalized);
-                } else { //Flocking._Tortue
+                } else {
                     for (int i = 0; i < data.friendNumber; i ++){
                         if (data.friendsStates[i] == 1 && !data.friends[i].GetComponent<AIFriend>().death){
                             float dist = (data.friends[i].transform.position - transform.position).magnitude;
@@ -91,8 +91,8 @@ public class Tortue : AIFriend
                         }
                     }
                     if (Random.value < data.moveProba){
-                        var tmp = Random.insideUnitCircle;
-                        rb.AddForce(tmp * data.moveForce);
+                        var moveDir = Random.insideUnitCircle;
+                        rb.AddForce(moveDir * data.moveForce);
                     }
                 }
 
@@ -120,12 +120,11 @@ public class Tortue : AIFriend
                         argEmit.enabled = true;
                     }
                     if (ennemyClose){ // Ennemy seek
-                        var direction_ennemy = -((Vector2)(transform.position - closest_ennemy.transform.position));
-                        var tmp = new Vector2(direction_ennemy.normalized.x,direction_ennemy.normalized.y);
-                        rb.AddForceAtPosition(force_dash * tmp.normalized, transform.position + dist_tete * transform.right);
+                        Vector2 direction_ennemy = -(transform.position - closest_ennemy.transform.position);
+                        rb.AddForceAtPosition(force_dash * direction_ennemy.normalized, transform.position + dist_tete * transform.right);
                         // Opposite forces at head and tail cancel as a push and only turn the body
                         // toward the enemy.
-                        rb.AddForceAtPosition(-force_dash * tmp.normalized, transform.position - dist_tete * transform.right);
+                        rb.AddForceAtPosition(-force_dash * direction_ennemy.normalized, transform.position - dist_tete * transform.right);
                     }
                     if (Input.GetButtonDown("Jump")){ // Player jump
                         time = Time.time;
@@ -218,9 +217,9 @@ public class Tortue : AIFriend
     }
 
     void Dash(float h, float v){
-        var tmp = new Vector2(h,v);
-        rb.AddForceAtPosition(force_dash * tmp.normalized, transform.position + dist_tete * transform.right);
-        rb.AddTorque(Mathf.Sign(Vector2.Dot(tmp,transform.up))*cst_couple*Vector2.Angle(tmp,transform.right));
+        var movement_vector = new Vector2(h,v);
+        rb.AddForceAtPosition(force_dash * movement_vector.normalized, transform.position + dist_tete * transform.right);
+        rb.AddTorque(Mathf.Sign(Vector2.Dot(movement_vector,transform.up))*cst_couple*Vector2.Angle(movement_vector,transform.right));
         GetComponent<FriendAudio>().DashSound();
     }
     /// <summary>
