@@ -171,15 +171,14 @@ public class AIFriend : MonoBehaviour
 
             // Only live enemies count; closest stays null when none is left.
             GameObject closest = null;
-            int i1;
-            for (i1 = 0; i1 < data.enemies.Length; i1++)
+            for (int i = 0; i < data.enemies.Length; i++)
             {
-                if (data.enemies[i1] != null && !data.enemies[i1].GetComponent<Ennemy_Movement>().death &&
-                    (closest == null || distance(data.enemies[i1], gameObject) <
+                if (data.enemies[i] != null && !data.enemies[i].GetComponent<Ennemy_Movement>().death &&
+                    (closest == null || distance(data.enemies[i], gameObject) <
                     distance(closest, gameObject)))
                 {
 
-                    closest = data.enemies[i1];
+                    closest = data.enemies[i];
                 }
             }
 
@@ -200,13 +199,12 @@ public class AIFriend : MonoBehaviour
                 //Force de l'attaque
                 if (see)
                 {
-                    Vector2 len = (Vector2)(-(transform.position - closest.transform.position));
-                    Vector2 sens = new Vector2(len.normalized.x, len.normalized.y);
+                    Vector2 dir = -(transform.position - closest.transform.position);
                     // Equal and opposite forces at the head and tail make a pure couple that
                     // rotates the companion to face the enemy without moving it.
-                    rb.AddForceAtPosition(force_dash * sens.normalized,
+                    rb.AddForceAtPosition(force_dash * dir.normalized,
                         transform.position + dist_tete * transform.right);
-                    rb.AddForceAtPosition(-force_dash * sens.normalized,
+                    rb.AddForceAtPosition(-force_dash * dir.normalized,
                         transform.position - dist_tete * transform.right);
                 }
 
@@ -406,14 +404,14 @@ public class AIFriend : MonoBehaviour
     }
     void Dash(float h, float v)
     {
-        Vector2 curr = new Vector2(h, v);
+        Vector2 movement_vector = new Vector2(h, v);
 
         //Force de l'attaque
-        rb.AddForceAtPosition(force_dash * curr.normalized, transform.position + dist_tete * transform.right);
+        rb.AddForceAtPosition(force_dash * movement_vector.normalized, transform.position + dist_tete * transform.right);
         // Torque turns the body toward the dash direction. Because the dash is along
         // transform.right, the angle here is about zero.
-        rb.AddTorque(Mathf.Sign(Vector2.Dot(curr, transform.up)) * cst_couple *
-                     Vector2.Angle(curr, transform.right));
+        rb.AddTorque(Mathf.Sign(Vector2.Dot(movement_vector, transform.up)) * cst_couple *
+                     Vector2.Angle(movement_vector, transform.right));
 
        GetComponent<FriendAudio>().DashSound();
        son.DashSound();
@@ -424,8 +422,7 @@ public class AIFriend : MonoBehaviour
         // An empty array throws. On ties the first index is kept.
         int ret = 0;
         float max = tab[0];
-        int i;
-        for (i = 0; i < tab.Length; i++)
+        for (int i = 0; i < tab.Length; i++)
         {
             if (tab[i] > max)
             {

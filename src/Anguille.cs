@@ -114,13 +114,13 @@ public class Anguille : AIFriend
                     }
                     //mouvement aléatoire
                     if (Random.value<data.moveProba){
-                        Vector2 norm = Random.insideUnitCircle;
-                        rb.AddForce(norm*data.moveForce);
+                        Vector2 moveDir = Random.insideUnitCircle;
+                        rb.AddForce(moveDir*data.moveForce);
                     }
                 }
 
                 //Recherche de l'ennemi le plus proche
-                bool res = false;
+                bool ennemyClose = false;
                 // Only live enemies count; closestEnnemy stays null when none is left.
                 GameObject closestEnnemy = null;
                 for (int k = 0 ; k < data.enemies.Length ; k++){
@@ -131,7 +131,7 @@ public class Anguille : AIFriend
 
                 //Condition pour detecter proximité avec un ennemi
                 if(closestEnnemy && closestEnnemy.GetComponent<Ennemy_Movement>().death == false && (distance(closestEnnemy, this.gameObject)<Fdist_attack)) {
-                    res = true;
+                    ennemyClose = true;
                 }
 
                 
@@ -141,13 +141,12 @@ public class Anguille : AIFriend
                     if (!argEmit.enabled) {
                         argEmit.enabled = true;
                     }
-                    if (res) {
+                    if (ennemyClose) {
                         Vector2 dir = -(transform.position - closestEnnemy.transform.position);
-                        Vector2 force = new Vector2(dir.normalized.x, dir.normalized.y);
                             //Déplacement de la tête
-                        rb.AddForceAtPosition(force_dash*force.normalized, transform.position+dist_tete*transform.right);
+                        rb.AddForceAtPosition(force_dash*dir.normalized, transform.position+dist_tete*transform.right);
                         //Déplacement de la queue
-                        rb.AddForceAtPosition(-force_dash*force.normalized, transform.position-dist_tete*transform.right);
+                        rb.AddForceAtPosition(-force_dash*dir.normalized, transform.position-dist_tete*transform.right);
                     }
 
 
@@ -359,8 +358,8 @@ public class Anguille : AIFriend
     /// Measures distance in the XY plane only, ignoring depth.
     /// </summary>
     private float distance(GameObject A, GameObject B){
-        Vector2 norm = new Vector2(A.transform.position.x - B.transform.position.x, A.transform.position.y - B.transform.position.y);
-        return norm.magnitude;
+        Vector2 dist = new Vector2(A.transform.position.x - B.transform.position.x, A.transform.position.y - B.transform.position.y);
+        return dist.magnitude;
     }
 
 }

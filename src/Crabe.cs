@@ -164,11 +164,10 @@ public class Crabe : AIFriend
                     if (attack) //attack nearest
                     {
                         Vector2 dir = -(transform.position - cible.transform.position);
-                        Vector2 proj = new Vector2(dir.normalized.x, dir.normalized.y);//position cible
                         // Equal and opposite forces at head and tail cancel out, so this only
                         // turns the crab toward the target without moving it.
-                        rb.AddForceAtPosition(force_dash * proj.normalized, transform.position + dist_tete * transform.right);
-                        rb.AddForceAtPosition(-force_dash * proj.normalized, transform.position - dist_tete * transform.right);//alignement sur la cible
+                        rb.AddForceAtPosition(force_dash * dir.normalized, transform.position + dist_tete * transform.right);
+                        rb.AddForceAtPosition(-force_dash * dir.normalized, transform.position - dist_tete * transform.right);//alignement sur la cible
                     }
                     // Jump dashes every ready recruited crab at once, along its own facing rather
                     // than toward the target. Resetting time starts the cooldown.
