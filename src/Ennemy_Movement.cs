@@ -26,7 +26,7 @@ public class Ennemy_Movement : MonoBehaviour
   public float fadeTime = 2.0f;
 
 
-  protected int i;
+  protected int pauseSteps;
   protected Rigidbody2D rb;
   protected Transform player;
   protected float StartTime;
@@ -56,7 +56,6 @@ public class Ennemy_Movement : MonoBehaviour
             triggered = true;
         }
     
-        SpriteRenderer sprite = GetComponent<SpriteRenderer>();
         if (!data.GameOver && !death && triggered)
         {
             if (state == 0) //on privilégie le déplacement dans la direction opposée (chance de toucher)
@@ -65,15 +64,15 @@ public class Ennemy_Movement : MonoBehaviour
                 if ((Time.time - StartTime) > delay_move)
                 {
                     state = 1;
-                    i = 0;
+                    pauseSteps = 0;
                 }
             }
             if (state == 1) //puis on ajoute un petit moment d'attente
             {
-                i += 1;
+                pauseSteps += 1;
                 // Counted in physics steps: 50 × 0.5 = 25, so the pause ends on step 26, about
                 // 0.52 s at the default 50 Hz. Changing the fixed timestep changes the wait.
-                if (i > 50 * delay_pause)
+                if (pauseSteps > 50 * delay_pause)
                 {
                     state = 2;
                 }

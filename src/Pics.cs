@@ -27,7 +27,6 @@ public class Pics : Ennemy_Movement
             triggered = true;
         }
 
-        SpriteRenderer sprite = GetComponent<SpriteRenderer>();
         if (!data.GameOver && !death && triggered)
         {
             if (state == 0) //on privilégie le déplacement dans la direction opposée (chance de toucher)
@@ -36,15 +35,15 @@ public class Pics : Ennemy_Movement
                 if ((Time.time - StartTime) > delay_move)
                 {
                     state = 1;
-                    i = 0;
+                    pauseSteps = 0;
                 }
             }
             if (state == 1) //puis on ajoute un petit moment d'attente
             {
-                i += 1;
+                pauseSteps += 1;
                 // Pause counted in physics steps, as in the base: 25 steps plus one at 50 Hz,
                 // about 0.52 s.
-                if (i > 50 * delay_pause)
+                if (pauseSteps > 50 * delay_pause)
                 {
                     state = 2;
                 }
