@@ -55,7 +55,7 @@ public class Gamedata : MonoBehaviour
         friends = new GameObject[friendNumber];
         for (int i = 0 ; i < friendNumber ; i++)
         {
-            GameObject friend = Instantiate(friendsPrefab[friendsType[i]],friendsPos[i],Quaternion.identity, transform) as GameObject;
+            GameObject friend = Instantiate(friendsPrefab[friendsType[i]],friendsPos[i],Quaternion.identity, transform);
             // Findex ties the spawned friend to its slot in these arrays.
             friend.GetComponent<AIFriend>().Findex = i;
             friends[i] = friend;
@@ -66,7 +66,7 @@ public class Gamedata : MonoBehaviour
         enemies = new GameObject[enemiesNumber];
         for (int i = 0 ; i < enemiesNumber; i ++)
         {
-            GameObject enemy = Instantiate(enemiesPrefab[enemiesType[i]],enemiesPos[i],Quaternion.identity, transform) as GameObject;
+            GameObject enemy = Instantiate(enemiesPrefab[enemiesType[i]],enemiesPos[i],Quaternion.identity, transform);
             enemy.GetComponent<Ennemy_Movement>().Eindex = i;
             enemies[i] = enemy;
 

@@ -80,13 +80,13 @@ public class Player_Movement : MonoBehaviour
             }
         }
     void Move(float h, float v){
-        var tmp = new Vector2(h,v);
+        var movement_vector = new Vector2(h,v);
         // Zero input normalizes to a zero vector, so an idle stick pushes nothing.
-        rb.AddForceAtPosition(force * tmp.normalized, transform.position + dist_tete * transform.right);
+        rb.AddForceAtPosition(force * movement_vector.normalized, transform.position + dist_tete * transform.right);
         // Torque grows with the angle between input and facing (0 to 180 degrees), and the dot
         // with transform.up picks the turn direction. For example, input at 90 degrees gives 90 *
         // cst_couple.
-        rb.AddTorque(Mathf.Sign(Vector2.Dot(tmp,transform.up))*cst_couple*Vector2.Angle(tmp,transform.right));
+        rb.AddTorque(Mathf.Sign(Vector2.Dot(movement_vector,transform.up))*cst_couple*Vector2.Angle(movement_vector,transform.right));
     }
     
     float distance(GameObject A, GameObject B){

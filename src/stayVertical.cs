@@ -13,8 +13,8 @@ public class stayVertical : MonoBehaviour
     void Update()
     {
         // Clears only the world z rotation each frame, whatever the parent's rotation.
-        var tmp = tr.eulerAngles;
-        tmp.z = 0f;
-        tr.eulerAngles = tmp;        
+        var angles = tr.eulerAngles;
+        angles.z = 0f;
+        tr.eulerAngles = angles;        
     }
 }
